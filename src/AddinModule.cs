@@ -171,6 +171,7 @@ namespace ADXAddIn8x8
 
 		public void ShowExtensionForm(ExtensionForm extensionForm)
 		{
+			extensionForm.ShowDialog();
 		}
 
 		#region Menu Item Handling Methods

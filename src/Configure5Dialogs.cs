@@ -574,6 +574,7 @@ namespace ADXAddIn8x8
             this.tabConfigureControl.Controls.Add(this.tabCalls);
             this.tabConfigureControl.Controls.Add(this.tabAdvanced);
             this.tabConfigureControl.Controls.Add(this.tabAbout);
+            this.tabConfigureControl.Controls.Add(this.tabDiagnosticReport);
             this.tabConfigureControl.Location = new System.Drawing.Point(8, 7);
             this.tabConfigureControl.Name = "tabConfigureControl";
             this.tabConfigureControl.SelectedIndex = 0;
