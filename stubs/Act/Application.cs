@@ -213,7 +213,7 @@ namespace Act.UI
                 var item = new ToolStripMenuItem(menu.Text);
                 lock (menu.SubItems)
                     foreach (CommandBarControl sub in menu.SubItems)
-                        item.DropDownItems.Add(new ToolStripMenuItem(sub.Text, Picture(sub), (s, a) => RunCommand(sub.Urn)) { ToolTipText = sub.ToolTip });
+                        item.DropDownItems.Add(new ToolStripMenuItem(sub.Text, Picture(sub), (s, a) => RunCommand(sub.Urn)) { ToolTipText = sub.ToolTip, Tag = sub.Urn });
                 menuBar.Items.Add(item);
             }
             Draw(mainToolbar, "ACT! Toolbar");
@@ -225,7 +225,7 @@ namespace Act.UI
         {
             toolbar.Items.Clear();
             foreach (CommandBarControl c in BarControls(name))
-                toolbar.Items.Add(new ToolStripButton(c.Text, Picture(c), (s, a) => RunCommand(c.Urn)) { ToolTipText = c.ToolTip, DisplayStyle = ToolStripItemDisplayStyle.ImageAndText });
+                toolbar.Items.Add(new ToolStripButton(c.Text, Picture(c), (s, a) => RunCommand(c.Urn)) { ToolTipText = c.ToolTip, Tag = c.Urn, DisplayStyle = ToolStripItemDisplayStyle.ImageAndText });
         }
 
         private CommandBarControl[] BarControls(string bar)
