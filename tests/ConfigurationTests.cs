@@ -82,6 +82,7 @@ namespace Tests
                 Assert.Equal(NetworkType.Production, Host.Client.Network);
                 host.SignIn("!**88!**", "admin123", config);
                 Host.Wait(() => !Host.Client.Unlocked);
+                Host.Wait(() => (bool)config.Invoke((Func<bool>)(() => Get<TextBox>(config, "txtCRMUsername").Text == "")));
                 Host.On(config, c => Assert.False(Get<ComboBox>(c, "cbxNetwork").Visible));
             }
         }

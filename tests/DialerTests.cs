@@ -24,6 +24,13 @@ namespace Tests
             return names;
         }
 
+        private static void CloseDialer()
+        {
+            var dialer = Host.Dialog<DialOutForm>();
+            Host.Press(dialer, "btnClose");
+            Host.Wait(() => !dialer.Visible);
+        }
+
         internal static Contact Named(Host host, string name) =>
             host.App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().First(c => c.FullName == name);
 
@@ -56,10 +63,10 @@ namespace Tests
             {
                 host.Ui(() => host.App.Controls.OfType<TabControl>().Single().TabPages[0].Controls.OfType<ListView>().Single().Items[2].Selected = true);
                 Assert.Equal(new[] { "Clark, Peter [Clark & Sons]" }, OfferedNames(host, 0));
-                Host.Press(Host.Dialog<DialOutForm>(), "btnClose");
+                CloseDialer();
 
                 Assert.Equal(new[] { "Baker, Mary [Baker Supplies]" }, OfferedNames(host, 1, Named(host, "Mary Baker")));
-                Host.Press(Host.Dialog<DialOutForm>(), "btnClose");
+                CloseDialer();
 
                 host.Ui(() => host.App.ApplicationState.CurrentContact = null);
                 host.Click(Host.CallUrn);

@@ -139,7 +139,15 @@ namespace Tests
         public static T Get<T>(object o, string field) =>
             (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
-        public static string Status(Form configuration) => Get<ToolStripStatusLabel>(configuration, "txtShowStatus").Text;
+        public static string Status(Form configuration) =>
+            (string)configuration.Invoke((Func<string>)(() => Get<ToolStripStatusLabel>(configuration, "txtShowStatus").Text));
+
+        /// <summary>Whether the plug-in's log has an entry with the text.</summary>
+        public static bool Logged(string text)
+        {
+            try { return Logger.EventList.Cast<System.Diagnostics.EventLogEntry>().Any(e => e.Message.Contains(text)); }
+            catch (InvalidOperationException) { return false; }
+        }
 
         /// <summary>Sends a command to the phone stand-in's control port.</summary>
         public static string Phone(string command)
@@ -164,8 +172,8 @@ namespace Tests
             {
                 Get<TextBox>(c, "txtCRMUsername").Text = user;
                 Get<TextBox>(c, "txtCRMPassword").Text = password;
-                Get<Button>(c, "btnLoginLogout").PerformClick();
             });
+            Press(config, "btnLoginLogout");
             return config;
         }
 

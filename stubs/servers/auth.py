@@ -32,6 +32,8 @@ def answer(body):
 
 
 class Handler(http.server.BaseHTTPRequestHandler):
+    timeout = 10
+
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
         if not self.path.endswith("/CrmAuth"):
@@ -49,7 +51,8 @@ def serve(port):
     server = http.server.ThreadingHTTPServer(("", port), Handler)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     context.load_cert_chain(os.path.join(HERE, "auth.crt"), os.path.join(HERE, "auth.key"))
-    server.socket = context.wrap_socket(server.socket, server_side=True)
+    # The handshake runs in each connection's own thread, so a stalled client holds up no other.
+    server.socket = context.wrap_socket(server.socket, server_side=True, do_handshake_on_connect=False)
     server.serve_forever()
 
 
