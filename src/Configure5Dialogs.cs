@@ -75,7 +75,9 @@ namespace ADXAddIn8x8
 
         private void StatusUpdateHere(string sMsg)
         {
-            if (this.InvokeRequired)
+            // A closed dialog may have no window to marshal to (Mono destroys it on close); its
+            // controls are then set directly.
+            if (this.InvokeRequired && this.IsHandleCreated)
             {
                 StatusUpdateHandler h = new StatusUpdateHandler(StatusUpdateMessageQueue);
                 // Invoke is synchronous, so the thread that raised the event waits until the UI

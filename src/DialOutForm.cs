@@ -268,7 +268,8 @@ namespace ADXAddIn8x8
 
         private void UpdateStatus(string status)
         {
-            if (!txtStatus.InvokeRequired)
+            // A closed dialer may have no window to marshal to (Mono destroys it on close).
+            if (!txtStatus.InvokeRequired || !txtStatus.IsHandleCreated)
             {
                 SetStatus(status);
                 txtStatus.Refresh();

@@ -54,8 +54,8 @@ namespace Tests
                 Contact mary = DialerTests.Named(host, "Mary Baker");
                 var dialer = Dial(host, "Mary Baker");
                 WaitCallStatus(dialer, "Call placed");
-                Assert.True(Host.Logged("Response:PLACECALL\r\nStatus:OK"));
-                Assert.True(Host.Logged("From:1001\r\nTo:+15552013344"));
+                Assert.True(Host.Logged("Response:PLACECALL\r\nStatus:OK") > 0);
+                Assert.True(Host.Logged("From:1001\r\nTo:+15552013344") > 0);
                 WaitShown(host, mary);
 
                 Assert.Equal("ok", Host.Phone("answer"));
@@ -64,6 +64,22 @@ namespace Tests
                 WaitCallStatus(dialer, "Disconnected");
                 Host.Wait(() => mary.History.Count == 1);
                 Assert.Contains("Call, duration 00:00:0", mary.History[0]);
+            }
+        }
+
+        [Fact]
+        public void DialerClosedDuringTheCall_HangUpStillRecordsHistory()
+        {
+            using (var host = SignedIn())
+            {
+                Contact mary = DialerTests.Named(host, "Mary Baker");
+                var dialer = Dial(host, "Mary Baker");
+                WaitCallStatus(dialer, "Call placed");
+                Host.Press(dialer, "btnClose");
+                Host.Wait(() => !dialer.Visible);
+                Host.Phone("answer");
+                Host.Phone("hangup");
+                Host.Wait(() => mary.History.Count == 1);
             }
         }
 
@@ -140,15 +156,16 @@ namespace Tests
         {
             using (var host = SignedIn("Administration", "2", "ConnectionInterval", "1"))
             {
-                Host.Wait(() => Host.Logged("server responded to ping"), 90);
+                Host.Wait(() => Host.Logged("server responded to ping") > 0, 90);
 
                 string servers = AppDomain.CurrentDomain.BaseDirectory;
                 while (!File.Exists(Path.Combine(servers, "stubs/servers/start"))) servers = Path.GetDirectoryName(servers.TrimEnd('/'));
                 Process.Start("pkill", "-f pbx.py").WaitForExit();
                 Process.Start("bash", Path.Combine(servers, "stubs/servers/start")).WaitForExit();
 
-                Host.Wait(() => Host.Logged("connection dropped, trying to re-connect"), 150);
-                Host.Wait(() => Host.Client.LoggedIn, 30);
+                Host.Wait(() => Host.Logged("connection dropped, trying to re-connect") > 0, 150);
+                Host.Wait(() => Host.Logged("Got Login OK") == 2, 30);
+                Assert.True(Host.Client.LoggedIn);
             }
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using ADXAddIn8x8;
@@ -106,7 +105,6 @@ namespace Tests
         [Fact]
         public void DiagnosticsReports_AndSave()
         {
-            new EventLog("Application").Clear();
             Host.Settings("Administration", "2");
             string path = Path.Combine(Path.GetTempPath(), "dorreTro-report");
             File.Delete(path + ".rtf");
@@ -142,7 +140,6 @@ namespace Tests
         [Fact]
         public void SaveLog_WritesThePluginsEntries()
         {
-            new EventLog("Application").Clear();
             Host.Settings("Administration", "2");
             string path = Path.Combine(Path.GetTempPath(), "dorreTro-saved.log");
             File.Delete(path);

@@ -28,9 +28,10 @@ namespace Tests
         public ActApplication App;
         private readonly Thread thread;
 
-        /// <summary>Clears the plug-in's settings, then applies the given registry values.</summary>
+        /// <summary>Clears the plug-in's settings and log, then applies the given registry values.</summary>
         public static void Settings(params object[] nameValues)
         {
+            new EventLog("Application").Clear();
             Registry.CurrentUser.DeleteSubKeyTree(UtilityClass.FenvevioRegistryPath, false);
             RegistryKey key = Registry.CurrentUser.CreateSubKey(UtilityClass.FenvevioRegistryPath);
             for (int i = 0; i < nameValues.Length; i += 2) key.SetValue((string)nameValues[i], nameValues[i + 1]);
@@ -142,11 +143,11 @@ namespace Tests
         public static string Status(Form configuration) =>
             (string)configuration.Invoke((Func<string>)(() => Get<ToolStripStatusLabel>(configuration, "txtShowStatus").Text));
 
-        /// <summary>Whether the plug-in's log has an entry with the text.</summary>
-        public static bool Logged(string text)
+        /// <summary>How many entries of the plug-in's log have the text.</summary>
+        public static int Logged(string text)
         {
-            try { return Logger.EventList.Cast<System.Diagnostics.EventLogEntry>().Any(e => e.Message.Contains(text)); }
-            catch (InvalidOperationException) { return false; }
+            try { return Logger.EventList.Cast<EventLogEntry>().Count(e => e.Message.Contains(text)); }
+            catch (InvalidOperationException) { return 0; }
         }
 
         /// <summary>Sends a command to the phone stand-in's control port.</summary>

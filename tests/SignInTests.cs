@@ -46,7 +46,7 @@ namespace Tests
                 Host.On(config, c => Host.Get<ComboBox>(c, "cbxNetwork").SelectedIndex = (int)NetworkType.Lab);
                 host.SignIn("alice", "alice-pw", config);
                 WaitStatus(config, "Logged in to extension 1001");
-                Assert.True(Host.Logged("Sending request to auth-lab.example"));
+                Assert.True(Host.Logged("Sending request to auth-lab.example") > 0);
                 Assert.Equal("acme.pbx-lab.example", Host.Client.ServerIPAddress);
             }
         }
