@@ -19,7 +19,7 @@ namespace Tests
             Host.Settings(settings);
             var host = new Host();
             var config = host.SignIn("alice", "alice-pw");
-            Host.Wait(() => Host.Status(config) == "Logged in to extension 1001");
+            Host.WaitStatus(config, "Logged in to extension 1001");
             Host.Press(config, "btnOK");
             Host.Wait(() => !config.Visible);
             return host;

@@ -28,6 +28,13 @@ namespace Tests
         public ActApplication App;
         private readonly Thread thread;
 
+        // The plug-in waits on the thread pool (sign-in requests, async delegates) while the test
+        // runner holds pool threads of its own, so the pool starts larger than Mono's default.
+        static Host()
+        {
+            ThreadPool.SetMinThreads(32, 32);
+        }
+
         /// <summary>Clears the plug-in's settings and log, then applies the given registry values.</summary>
         public static void Settings(params object[] nameValues)
         {
@@ -142,6 +149,17 @@ namespace Tests
 
         public static string Status(Form configuration) =>
             (string)configuration.Invoke((Func<string>)(() => Get<ToolStripStatusLabel>(configuration, "txtShowStatus").Text));
+
+        /// <summary>Waits for the configuration's status; on time-out says what it was and what was open.</summary>
+        public static void WaitStatus(Configure5Dialogs config, string status)
+        {
+            try { Wait(() => Status(config) == status); }
+            catch (TimeoutException)
+            {
+                throw new TimeoutException("status stayed \"" + Status(config) + "\", open: "
+                    + string.Join(", ", Application.OpenForms.Cast<Form>().Where(f => f.Visible).Select(f => f.Text)));
+            }
+        }
 
         /// <summary>How many entries of the plug-in's log have the text.</summary>
         public static int Logged(string text)

@@ -11,8 +11,6 @@ namespace Tests
     {
         private const string Title = "zaltatro Virtual Office Configuration";
 
-        private static void WaitStatus(Configure5Dialogs config, string status) => Host.Wait(() => Host.Status(config) == status);
-
         [Fact]
         public void LogIn_EmptyFields_WrongPassword_KnownUser_LogOut()
         {
@@ -24,13 +22,13 @@ namespace Tests
                 host.SignIn("", "alice-pw", config);
                 Assert.Equal("Username is not set.", Host.Answer(Title, "OK"));
                 host.SignIn("alice", "wrong", config);
-                WaitStatus(config, "Login failed");
+                Host.WaitStatus(config, "Login failed");
                 Assert.False(Host.Client.LoggedIn);
 
                 host.SignIn("alice", "alice-pw", config);
-                WaitStatus(config, "Logged in to extension 1001");
+                Host.WaitStatus(config, "Logged in to extension 1001");
                 Host.Press(config, "btnLoginLogout");
-                WaitStatus(config, "Logged out");
+                Host.WaitStatus(config, "Logged out");
                 Assert.False(Host.Client.LoggedIn);
             }
         }
@@ -45,7 +43,7 @@ namespace Tests
                 Host.Wait(() => Host.Client.Unlocked);
                 Host.On(config, c => Host.Get<ComboBox>(c, "cbxNetwork").SelectedIndex = (int)NetworkType.Lab);
                 host.SignIn("alice", "alice-pw", config);
-                WaitStatus(config, "Logged in to extension 1001");
+                Host.WaitStatus(config, "Logged in to extension 1001");
                 Assert.True(Host.Logged("Sending request to auth-lab.example") > 0);
                 Assert.Equal("acme.pbx-lab.example", Host.Client.ServerIPAddress);
             }
@@ -66,7 +64,7 @@ namespace Tests
                     list.Items[1].Selected = true;
                     Host.Get<Button>(f, "btnOK").PerformClick();
                 });
-                WaitStatus(config, "Logged in to extension 2001");
+                Host.WaitStatus(config, "Logged in to extension 2001");
                 Assert.Equal("globex", Host.Client.PBXname);
             }
         }
@@ -77,7 +75,7 @@ namespace Tests
             Host.Settings();
             using (var host = new Host())
             {
-                WaitStatus(host.SignIn("alice", "alice-pw"), "Logged in to extension 1001");
+                Host.WaitStatus(host.SignIn("alice", "alice-pw"), "Logged in to extension 1001");
             }
             RegistryKey key = Registry.CurrentUser.OpenSubKey(UtilityClass.FenvevioRegistryPath);
             Assert.Equal("Logon", key.GetValue("LogonStatus"));
