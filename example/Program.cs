@@ -15,6 +15,10 @@ namespace Example
         [STAThread]
         private static void Main()
         {
+            // Under Mono a Windows Forms synchronization context stays on any pool thread that made a
+            // form (the extension chooser, the new-contact prompt), and a later sign-in request on
+            // that thread waits for it forever; so none is installed.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             var application = new ActApplication(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "contacts.txt"));
             IPlugin plugin = new AddinModule();
             plugin.OnLoad(application);

@@ -28,11 +28,11 @@ namespace Tests
         public ActApplication App;
         private readonly Thread thread;
 
-        // The plug-in waits on the thread pool (sign-in requests, async delegates) while the test
-        // runner holds pool threads of its own, so the pool starts larger than Mono's default.
+        // As in example/Program.cs: under Mono a pool thread that once made a form keeps a Windows
+        // Forms synchronization context, and a later sign-in request on that thread never completes.
         static Host()
         {
-            ThreadPool.SetMinThreads(32, 32);
+            WindowsFormsSynchronizationContext.AutoInstall = false;
         }
 
         /// <summary>Clears the plug-in's settings and log, then applies the given registry values.</summary>
