@@ -28,13 +28,7 @@ namespace Tests
         // Opens the dialer in the dashboard with the contact current, and presses Start Call.
         private static DialOutForm Dial(Host host, string name)
         {
-            host.Ui(() =>
-            {
-                host.App.Controls.OfType<TabControl>().Single().SelectedIndex = 2;
-                host.App.ApplicationState.CurrentContact = DialerTests.Named(host, name);
-            });
-            host.Click(Host.CallUrn);
-            var dialer = Host.Dialog<DialOutForm>();
+            var dialer = host.OpenDialer(2, host.Named(name));
             Host.Wait(() => (bool)dialer.Invoke((Func<bool>)(() => Host.Get<ComboBox>(dialer, "cbContactName").SelectedIndex >= 0)));
             Host.Press(dialer, "btnStartCall");
             return dialer;
@@ -51,7 +45,7 @@ namespace Tests
         {
             using (var host = SignedIn("Administration", "2"))
             {
-                Contact mary = DialerTests.Named(host, "Mary Baker");
+                Contact mary = host.Named("Mary Baker");
                 var dialer = Dial(host, "Mary Baker");
                 WaitCallStatus(dialer, "Call placed");
                 Assert.True(Host.Logged("Response:PLACECALL\r\nStatus:OK") > 0);
@@ -72,7 +66,7 @@ namespace Tests
         {
             using (var host = SignedIn())
             {
-                Contact mary = DialerTests.Named(host, "Mary Baker");
+                Contact mary = host.Named("Mary Baker");
                 var dialer = Dial(host, "Mary Baker");
                 WaitCallStatus(dialer, "Call placed");
                 Host.Press(dialer, "btnClose");
@@ -109,7 +103,7 @@ namespace Tests
         {
             using (var host = SignedIn())
             {
-                Contact john = DialerTests.Named(host, "John Adams");
+                Contact john = host.Named("John Adams");
                 Assert.Equal("ok", Host.Phone("ring 5553104455"));
                 WaitShown(host, john);
                 Host.Phone("answer");

@@ -11,17 +11,9 @@ namespace Tests
     {
         private static string[] OfferedNames(Host host, int view, Contact current = null)
         {
-            host.Ui(() =>
-            {
-                host.App.Controls.OfType<TabControl>().Single().SelectedIndex = view;
-                if (current != null) host.App.ApplicationState.CurrentContact = current;
-            });
-            host.Click(Host.CallUrn);
-            var dialer = Host.Dialog<DialOutForm>();
-            string[] names = null;
-            Host.Wait(() => (names = (string[])dialer.Invoke((System.Func<string[]>)(() =>
-                Host.Get<ComboBox>(dialer, "cbContactName").Items.Cast<string>().ToArray()))).Length > 0);
-            return names;
+            var dialer = host.OpenDialer(view, current);
+            return (string[])dialer.Invoke((System.Func<string[]>)(() =>
+                Host.Get<ComboBox>(dialer, "cbContactName").Items.Cast<string>().ToArray()));
         }
 
         private static void CloseDialer()
@@ -31,9 +23,6 @@ namespace Tests
             Host.Wait(() => !dialer.Visible);
         }
 
-        internal static Contact Named(Host host, string name) =>
-            host.App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().First(c => c.FullName == name);
-
         [Fact]
         public void OtherView_OffersEveryContactWithANumber_SortedByName_CurrentSelected()
         {
@@ -41,7 +30,7 @@ namespace Tests
             using (var host = new Host())
             {
                 Assert.Equal(new[] { "Adams, John [Adams Freight]", "Baker, Mary [Baker Supplies]", "Clark, Peter [Clark & Sons]", "Lee, Sam [Lee Cafe]", "Young, Zoe [Young Design]" },
-                    OfferedNames(host, 2, Named(host, "Sam Lee")));
+                    OfferedNames(host, 2, host.Named("Sam Lee")));
                 var dialer = Host.Dialog<DialOutForm>();
                 Host.On(dialer, d =>
                 {
@@ -65,7 +54,7 @@ namespace Tests
                 Assert.Equal(new[] { "Clark, Peter [Clark & Sons]" }, OfferedNames(host, 0));
                 CloseDialer();
 
-                Assert.Equal(new[] { "Baker, Mary [Baker Supplies]" }, OfferedNames(host, 1, Named(host, "Mary Baker")));
+                Assert.Equal(new[] { "Baker, Mary [Baker Supplies]" }, OfferedNames(host, 1, host.Named("Mary Baker")));
                 CloseDialer();
 
                 host.Ui(() => host.App.ApplicationState.CurrentContact = null);

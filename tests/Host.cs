@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Act.Framework.Contacts;
 using Act.UI;
 using ADXAddIn8x8;
 using Microsoft.Win32;
@@ -123,6 +124,24 @@ namespace Tests
                 Get<Button[]>(b, "buttons").First(c => c != null && c.Text.Replace("&", "") == button).PerformClick();
             });
             return text;
+        }
+
+        public Contact Named(string name) =>
+            App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().First(c => c.FullName == name);
+
+        /// <summary>Switches to the view (tab index), makes the contact current if given, and opens
+        /// the dialer from the Contacts menu; returns it once it lists contacts.</summary>
+        public DialOutForm OpenDialer(int view, Contact current = null)
+        {
+            Ui(() =>
+            {
+                App.Controls.OfType<TabControl>().Single().SelectedIndex = view;
+                if (current != null) App.ApplicationState.CurrentContact = current;
+            });
+            Click(CallUrn);
+            var dialer = Dialog<DialOutForm>();
+            Wait(() => (bool)dialer.Invoke((Func<bool>)(() => Get<ComboBox>(dialer, "cbContactName").Items.Count > 0)));
+            return dialer;
         }
 
         /// <summary>Presses the button of the dialog; whatever it opens runs meanwhile.</summary>
