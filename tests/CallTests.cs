@@ -18,11 +18,19 @@ namespace Tests
         {
             Host.Settings(settings);
             var host = new Host();
-            var config = host.SignIn("alice", "alice-pw");
-            Host.WaitStatus(config, "Logged in to extension 1001");
-            Host.Press(config, "btnOK");
-            Host.Wait(() => !config.Visible);
-            return host;
+            try
+            {
+                var config = host.SignIn("alice", "alice-pw");
+                Host.WaitStatus(config, "Logged in to extension 1001");
+                Host.Press(config, "btnOK");
+                Host.Wait(() => !config.Visible);
+                return host;
+            }
+            catch
+            {
+                host.Dispose();
+                throw;
+            }
         }
 
         // Opens the dialer in the dashboard with the contact current, and presses Start Call.
