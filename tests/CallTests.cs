@@ -140,7 +140,7 @@ namespace Tests
             {
                 AddCaller("5559876543", "Business");
                 Contact nina = null;
-                Host.Wait(() => (nina = host.App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().FirstOrDefault(c => c.FullName == "Nina Park")) != null);
+                Host.Wait(() => (nina = host.Named("Nina Park")) != null);
                 Assert.Equal("Nova Labs", nina.Company);
                 Assert.Equal("(555) 987-6543", nina.ContactFields["TBL_CONTACT.BUSINESS_PHONE", true]);
                 WaitShown(host, nina);

@@ -9,14 +9,6 @@ namespace Tests
     /// <summary>Jobs 4 to 7: the configuration dialog's Calls, Advanced, About and Diagnostics tabs.</summary>
     public class ConfigurationTests
     {
-        private const string Title = "zaltatro Virtual Office Configuration";
-
-        private static Configure5Dialogs Open(Host host)
-        {
-            host.Click(Host.ConfigUrn);
-            return Host.Dialog<Configure5Dialogs>();
-        }
-
         private static T Get<T>(Form form, string field) => Host.Get<T>(form, field);
 
         [Fact]
@@ -25,7 +17,7 @@ namespace Tests
             Host.Settings();
             using (var host = new Host())
             {
-                var config = Open(host);
+                var config = host.OpenConfiguration();
                 Host.On(config, c =>
                 {
                     Get<CheckBox>(c, "checkboxKnownContact").Checked = false;
@@ -35,14 +27,14 @@ namespace Tests
                     Get<NumericUpDown>(c, "upDownConnection").Value = 7;
                 });
                 Host.Press(config, "btnOK");
-                Assert.Contains("You've changed the Show Call Button setting.", Host.Answer(Title, "No"));
+                Assert.Contains("You've changed the Show Call Button setting.", Host.Answer(Host.ConfigTitle, "No"));
                 Host.Wait(() => !config.Visible);
                 Assert.False(host.Closed);
             }
             using (var host = new Host())
             {
                 Assert.Null(host.App.Explorer.CommandBarCollection["ACT! Toolbar"].ControlCollection[Host.CallUrn]);
-                var config = Open(host);
+                var config = host.OpenConfiguration();
                 Host.On(config, c =>
                 {
                     Assert.False(Get<CheckBox>(c, "checkboxKnownContact").Checked);
@@ -61,10 +53,10 @@ namespace Tests
             Host.Settings();
             using (var host = new Host())
             {
-                var config = Open(host);
+                var config = host.OpenConfiguration();
                 Host.On(config, c => Get<CheckBox>(c, "checkboxShowButton").Checked = false);
                 Host.Press(config, "btnOK");
-                Host.Answer(Title, "Yes");
+                Host.Answer(Host.ConfigTitle, "Yes");
                 Host.Wait(() => host.Closed);
             }
         }
@@ -92,7 +84,7 @@ namespace Tests
             Host.Settings();
             using (var host = new Host())
             {
-                Host.On(Open(host), c =>
+                Host.On(host.OpenConfiguration(), c =>
                 {
                     Assert.Equal(Environment.UserName, Get<TextBox>(c, "txtCurrentUser").Text);
                     Assert.Equal(UtilityClass.GetOSName(), Get<TextBox>(c, "txtOSName").Text);
@@ -110,7 +102,7 @@ namespace Tests
             File.Delete(path + ".rtf");
             using (var host = new Host())
             {
-                var config = Open(host);
+                var config = host.OpenConfiguration();
                 string report = null;
                 Func<int, string> show = i => (string)config.Invoke((Func<string>)(() =>
                 {
@@ -125,14 +117,14 @@ namespace Tests
 
                 Assert.Equal("", show(2));
                 Host.Press(config, "btnSaveReport");
-                Assert.Contains("The current report is empty.", Host.Answer(Title, "OK"));
+                Assert.Contains("The current report is empty.", Host.Answer(Host.ConfigTitle, "OK"));
 
                 report = show(0);
                 Assert.Contains("Current User", report);
                 Assert.Contains("You are not logged on to iPBX yet.", report);
                 Host.Press(config, "btnSaveReport");
                 Host.SaveAs(Get<SaveFileDialog>(config, "saveReportToFileDialog"), path);
-                Assert.Contains(path + ".rtf", Host.Answer(Title, "OK"));
+                Assert.Contains(path + ".rtf", Host.Answer(Host.ConfigTitle, "OK"));
                 Assert.StartsWith(@"{\rtf", File.ReadAllText(path + ".rtf"));
             }
         }
@@ -145,7 +137,7 @@ namespace Tests
             File.Delete(path);
             using (var host = new Host())
             {
-                var config = Open(host);
+                var config = host.OpenConfiguration();
                 Host.On(config, c => Get<TabControl>(c, "tabConfigureControl").SelectedIndex = 2);
                 Host.Press(config, "buttonSaveLog");
                 Host.SaveAs(Get<SaveFileDialog>(config, "saveFileDialog1"), path);

@@ -25,6 +25,7 @@ namespace Tests
     {
         public const string ConfigUrn = "act-ui://com.act/application/menu/tools/fenvevio";
         public const string CallUrn = "act-ui://com.act/application/menu/contact/fenvevio";
+        public const string ConfigTitle = "zaltatro Virtual Office Configuration";
 
         public ActApplication App;
         private readonly Thread thread;
@@ -126,8 +127,9 @@ namespace Tests
             return text;
         }
 
+        /// <summary>The contact with the full name, or null.</summary>
         public Contact Named(string name) =>
-            App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().First(c => c.FullName == name);
+            App.ActFramework.Contacts.GetContacts(null).Cast<Contact>().FirstOrDefault(c => c.FullName == name);
 
         /// <summary>Switches to the view (tab index), makes the contact current if given, and opens
         /// the dialer from the Contacts menu; returns it once it lists contacts.</summary>
@@ -198,14 +200,17 @@ namespace Tests
             }
         }
 
+        /// <summary>Opens the configuration dialog from the Tools menu.</summary>
+        public Configure5Dialogs OpenConfiguration()
+        {
+            Click(ConfigUrn);
+            return Dialog<Configure5Dialogs>();
+        }
+
         /// <summary>Signs in with the user and password in the configuration (opened if not given), and leaves it open.</summary>
         public Configure5Dialogs SignIn(string user, string password, Configure5Dialogs config = null)
         {
-            if (config == null)
-            {
-                Click(ConfigUrn);
-                config = Dialog<Configure5Dialogs>();
-            }
+            if (config == null) config = OpenConfiguration();
             On(config, c =>
             {
                 Get<TextBox>(c, "txtCRMUsername").Text = user;

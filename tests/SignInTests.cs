@@ -9,8 +9,6 @@ namespace Tests
     /// <summary>Jobs 2, 3, 10 and 11: signing in through the stand-ins of stubs/servers.</summary>
     public class SignInTests
     {
-        private const string Title = "zaltatro Virtual Office Configuration";
-
         [Fact]
         public void LogIn_EmptyFields_WrongPassword_KnownUser_LogOut()
         {
@@ -18,9 +16,9 @@ namespace Tests
             using (var host = new Host())
             {
                 var config = host.SignIn("alice", "");
-                Assert.Equal("Password is not set.", Host.Answer(Title, "OK"));
+                Assert.Equal("Password is not set.", Host.Answer(Host.ConfigTitle, "OK"));
                 host.SignIn("", "alice-pw", config);
-                Assert.Equal("Username is not set.", Host.Answer(Title, "OK"));
+                Assert.Equal("Username is not set.", Host.Answer(Host.ConfigTitle, "OK"));
                 host.SignIn("alice", "wrong", config);
                 Host.WaitStatus(config, "Login failed");
                 Assert.False(Host.Client.LoggedIn);
