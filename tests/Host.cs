@@ -40,7 +40,7 @@ namespace Tests
         /// <summary>Clears the plug-in's settings and log, then applies the given registry values.</summary>
         public static void Settings(params object[] nameValues)
         {
-            new EventLog("Application").Clear();
+            if (EventLog.Exists("Application")) new EventLog("Application").Clear();
             Registry.CurrentUser.DeleteSubKeyTree(UtilityClass.FenvevioRegistryPath, false);
             RegistryKey key = Registry.CurrentUser.CreateSubKey(UtilityClass.FenvevioRegistryPath);
             for (int i = 0; i < nameValues.Length; i += 2) key.SetValue((string)nameValues[i], nameValues[i + 1]);
