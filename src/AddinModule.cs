@@ -49,7 +49,7 @@ namespace ADXAddIn8x8
 			private Configure5Dialogs	configuration;
 			private DialOutForm			dialer;
 
-			private ArrayList			validSingleCustomContacts;
+			private ArrayList			validSingleCustomContacts = new ArrayList();
 		#endregion
 
 		#region Plugin methods
@@ -133,6 +133,9 @@ namespace ADXAddIn8x8
 			{
 				client.Shutdown();
 				client = null;
+				// The next logon makes new dialogs, so this logon's are released.
+				configuration.Dispose();
+				dialer.Dispose();
 			}
 			// remove menu item
 			RemoveMenuItem(FENVEVIO_CONFIG_URN);
@@ -318,14 +321,17 @@ namespace ADXAddIn8x8
 				}
 			}
 			}
-			catch (Exception) {}
+			catch (Exception exc)
+			{
+				Logger.Error(exc);
+			}
 			finally //exit this thread
 			{
-				// popupThread is the running thread here, so this aborts the current thread at the
-				// end of its own work.
-				if (popupThread.IsAlive)
+				// The current thread aborts itself at the end of its own work; popupThread may
+				// already name a newer loader, which is left running.
+				if (Thread.CurrentThread.IsAlive)
 				{
-					popupThread.Abort();
+					Thread.CurrentThread.Abort();
 					validCustomContacts = null;
 				}
 			}
@@ -732,7 +738,7 @@ namespace ADXAddIn8x8
 			}
 
 			// If the new contact has no numbers, validSingleCustomContacts keeps its previous
-			// content, or is null if processData never ran, and that is what the dialer is
+			// content, or is empty if processData never ran, and that is what the dialer is
 			// refreshed with.
 			dialer.RefreshContacts(validSingleCustomContacts.ToArray(), 0);
 		}

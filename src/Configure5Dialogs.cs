@@ -372,6 +372,7 @@ namespace ADXAddIn8x8
                 catch (Exception ex)
                 {
                     Logger.Warn(ex);
+                    MessageBox.Show("The report was not saved.\n" + ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             else

@@ -319,6 +319,9 @@ namespace ADXAddIn8x8
                 }
             }
 
+            // With no contact selected there is nothing to dial, and no call is placed.
+            if (contacts == null || cbContactName.SelectedIndex < 0) return;
+
             // Get the number ready to dial
             string phoneToDial = txtContactPhone.Text.Trim();
             // "Call 9" before the phone number

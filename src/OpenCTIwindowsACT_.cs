@@ -85,14 +85,16 @@ namespace ADXAddIn8x8
                 // 确保连接已经建立
                 IAsyncResult result = m_clientSocket.BeginConnect(host, port, new AsyncCallback(ConnectedMethod), m_clientSocket);
 
-                // Waits up to 5 s for the connect. If it times out, a SocketException is thrown
-                // and no object is built.
+                // Waits up to 5 s for the connect. If it times out, the socket is closed, a
+                // SocketException is thrown and no object is built.
                 if (result.AsyncWaitHandle.WaitOne(5000, false))//直到异步操作完成连接才能返回
                 {
                     // The single read is posted before the request goes out, so OnDataReceived
                     // receives the reply.
                     if (m_clientSocket.Connected)//连接已经建立
                         WaitForData();
+                    else
+                        m_clientSocket.Close();
                 }
                 else
                 {
@@ -103,6 +105,7 @@ namespace ADXAddIn8x8
             }
             catch (SocketException se)
             {
+                m_clientSocket.Close();
                 throw se;
             }
         }
@@ -231,6 +234,12 @@ namespace ADXAddIn8x8
             catch (SocketException se)
             {
                 Logger.Error(se);
+                m_clientSocket.Close();
+                lock (thisLock)
+                {
+                    available = true;
+                    System.Threading.Monitor.PulseAll(thisLock);
+                }
             }
         }
 
@@ -295,7 +304,7 @@ namespace ADXAddIn8x8
 
     /// <summary>
     /// Parses one message made of KEY:VALUE parts separated by "|" or CRLF. Keys and values are
-    /// trimmed and upper-cased.
+    /// trimmed, and keys upper-cased.
     /// </summary>
     public class InboundParser
     {
@@ -409,10 +418,12 @@ namespace ADXAddIn8x8
                 String[] properties = sEndResult.Split(cDelim);
                 for (int i = 0; i < properties.Length; i++)
                 {
-                    String[] keyvalue = properties[i].Split(sColon);
+                    // Only the first ':' ends the key, so a value such as an address keeps its
+                    // colons, and its case.
+                    String[] keyvalue = properties[i].Split(new char[] { sColon }, 2);
                     // A part without ':' (an empty trailing part, for example) has no keyvalue[1],
                     // and the whole parse fails.
-                    myHTable.Add(keyvalue[0].Trim().ToUpper(), keyvalue[1].Trim().ToUpper());
+                    myHTable.Add(keyvalue[0].Trim().ToUpper(), keyvalue[1].Trim());
                 }
             }
             catch (Exception e)

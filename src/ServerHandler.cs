@@ -618,8 +618,8 @@ namespace ADXAddIn8x8
                     calls.TryGetValue(callid, out call);
                     if (call != null)
                     {
-                        if (myDisplayCallSummary && callType.Equals("Outbound") ||
-                            call.Answered && eventResp == "CALLDROPPED")
+                        if (myDisplayCallSummary && (callType.Equals("Outbound") ||
+                            call.Answered && eventResp == "CALLDROPPED"))
                         {
                             DateTime now = DateTime.Now;
                             if (now > call.StartTime)
@@ -846,6 +846,13 @@ namespace ADXAddIn8x8
             {
                 Byte[] receivedData = (Byte[])result.AsyncState;
                 int nBytesRec = myTcpSocket.EndReceive(result);
+                // No bytes means the server closed the connection; the connectivity check
+                // connects again.
+                if (nBytesRec == 0)
+                {
+                    myTcpSocket.Close();
+                    return;
+                }
 
                 string sTmp = Encoding.ASCII.GetString(receivedData, 0, nBytesRec);
             	string[] fragmentedMsgs = sTmp.Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries);

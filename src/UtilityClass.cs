@@ -50,7 +50,7 @@ namespace ADXAddIn8x8
                 return false;
             }
             string regStr_dec = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";
-            string regStr_int = @"^([-]|[0-9])[0-9]*$";
+            string regStr_int = @"^[-]?[0-9]+$";
             // The decimal form allows a leading "-", "." or "-." and needs a digit at the end, so
             // "5." fails but ".5" and "-.5" pass. Null input throws from the first IsMatch.
             Regex reg3 = new Regex("(" + regStr_dec + ")|(" + regStr_int + ")");
@@ -468,9 +468,8 @@ namespace ADXAddIn8x8
                             os_name = "Windows 95";
                             break;
                         case 10:
-                            // Revision is an int, so its string form is digits only and can never
-                            // equal "2222A"; this branch always reports "Windows 98".
-                            if (os.Version.Revision.ToString() == "2222A")
+                            // Second Edition is build 2222 of version 4.10.
+                            if (os.Version.Build == 2222)
                             {
                                 os_name = "Windows 98 Second Edition";
                             }
@@ -511,7 +510,22 @@ namespace ADXAddIn8x8
                             }
                             break;
                         case 6:
-                            os_name = "Windows Vista";
+                            if (os.Version.Minor == 0)
+                            {
+                                os_name = "Windows Vista";
+                            }
+                            else if (os.Version.Minor == 1)
+                            {
+                                os_name = "Windows 7";
+                            }
+                            else if (os.Version.Minor == 2)
+                            {
+                                os_name = "Windows 8";
+                            }
+                            else if (os.Version.Minor == 3)
+                            {
+                                os_name = "Windows 8.1";
+                            }
                             break;
                         default:
                             os_name = "Windows " + os.Version.Major;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Act.Framework.Contacts;
 using ADXAddIn8x8;
@@ -97,6 +98,20 @@ namespace Tests
         }
 
         [Fact]
+        public void StartCall_NoContactToDial_PlacesNoCall()
+        {
+            using (var host = SignedIn())
+            {
+                host.Ui(() => host.App.Controls.OfType<TabControl>().Single().SelectedIndex = 1);
+                host.Ui(() => host.App.ApplicationState.CurrentContact = null);
+                host.Click(Host.CallUrn);
+                Host.Answer("zaltatro Virtual Office", "OK");
+                Host.On(Host.Dialog<DialOutForm>(), d => Host.Get<Button>(d, "btnStartCall").PerformClick());
+                Assert.Equal(0, Host.Logged("Placing Call"));
+            }
+        }
+
+        [Fact]
         public void OutboundUnknownNumber_OffersToAddAContact()
         {
             using (var host = SignedIn())
@@ -164,6 +179,10 @@ namespace Tests
                 while (!File.Exists(Path.Combine(servers, "stubs/servers/start"))) servers = Path.GetDirectoryName(servers.TrimEnd('/'));
                 Process.Start("pkill", "-f pbx.py").WaitForExit();
                 Process.Start("bash", Path.Combine(servers, "stubs/servers/start")).WaitForExit();
+                // The closed connection is not read again and again until the check reconnects.
+                TimeSpan cpu = Process.GetCurrentProcess().TotalProcessorTime;
+                Thread.Sleep(5000);
+                Assert.True(Process.GetCurrentProcess().TotalProcessorTime - cpu < TimeSpan.FromSeconds(2));
 
                 Host.Wait(() => Host.Logged("connection dropped, trying to re-connect") > 0, 150);
                 Host.Wait(() => Host.Logged("Got Login OK") == 2, 30);

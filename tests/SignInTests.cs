@@ -32,6 +32,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerMessages_KeepTheirValuesWholeAndInTheirCase()
+        {
+            var parser = new InboundParser();
+            parser.ParsingResponse("Response:LOGIN\r\nStatus:OK\r\nNonce:a1B2\r\nMajor_Upgrade:YES\r\nUpgrade_URL:https://get.example/Plugin.msi");
+            Assert.Equal("https://get.example/Plugin.msi", parser.UpgradeURL);
+            Assert.Equal("a1B2", parser.Nonce);
+        }
+
+        [Fact]
         public void Unlocked_LabNetwork_PicksTheLabNames()
         {
             Host.Settings("Administration", "2");
