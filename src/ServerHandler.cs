@@ -772,7 +772,7 @@ namespace ADXAddIn8x8
                 }
 
                 // find the port of the iPBX we want to talk to
-                registryClient = new RegistryClient(myServerIPAddress, 2099, myPBXname + "_outlook");
+                registryClient = new RegistryClient(myServerIPAddress, RegistryClient.Default_Port, myPBXname + "_outlook");
                 port = registryClient.ServicePort;
 
                 // open a new connection
