@@ -93,9 +93,9 @@ namespace ADXAddIn8x8
         private void StatusUpdateMessageQueue(string sMsg)
         {
             bool IsLoggedIn = client.LoggedIn;
-            // These two strings must match exactly the messages the client raises during sign-in.
-            // Any other text is treated as a settled state and unlocks the fields.
-            bool IsLoggingIn = "Logging in...".Equals(sMsg) || "Choose extension".Equals(sMsg);
+            // These are the two messages the client raises during sign-in. Any other text is
+            // treated as a settled state and unlocks the fields.
+            bool IsLoggingIn = Messages.Configuration.logonInProgress.Equals(sMsg) || Messages.Configuration.chooseExtension.Equals(sMsg);
             bool IsControlEditable = !IsLoggingIn && !IsLoggedIn;
             // Logged in and idle gives "Log Out", enabled. A sign-in in progress gives "Log In",
             // disabled, with the fields locked. Logged out gives "Log In", enabled, with the
@@ -108,11 +108,11 @@ namespace ADXAddIn8x8
             cbxNetwork.Enabled = IsControlEditable;
             // The progress bar is hidden while the user is choosing an extension, because the
             // sign-in is waiting on the user rather than running.
-            toolStripProgressBar1.Visible = "Choose extension".Equals(sMsg) ? false : IsLoggingIn;
+            toolStripProgressBar1.Visible = Messages.Configuration.chooseExtension.Equals(sMsg) ? false : IsLoggingIn;
             // A null message means the text is built from the client's current state instead of
             // being passed in.
-            if (sMsg == null) sMsg = client.LoggedIn ? "Logged in" : "Logged out";
-            if (sMsg == "Logged in") sMsg += " to extension " + client.PhoneExtension;
+            if (sMsg == null) sMsg = client.LoggedIn ? Messages.Configuration.logonOK : Messages.Configuration.notLoggedOn;
+            if (sMsg == Messages.Configuration.logonOK) sMsg += " to extension " + client.PhoneExtension;
             txtShowStatus.Text = sMsg;
         }
 
@@ -176,7 +176,7 @@ namespace ADXAddIn8x8
         private void logout()
         {
             client.StopConversation();
-            StatusUpdateHere("Logged out");
+            StatusUpdateHere(Messages.Configuration.notLoggedOn);
             Logger.Info("User logged out");
         }
 

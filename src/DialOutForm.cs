@@ -211,7 +211,7 @@ namespace ADXAddIn8x8
             InitializeComponent();
             this.client = client;
             // Sets the starting text and enables Start Call before any status event arrives.
-            SetStatus("Disconnected");
+            SetStatus(Messages.DialOut.disconnected);
             this.client.DialingStatusUpdate += new StatusUpdateHandler(UpdateStatus);
         }
 
@@ -285,15 +285,15 @@ namespace ADXAddIn8x8
         {
             // Status strings are matched exactly. Any other status updates the text but leaves the
             // button state as it was.
-            if (status == "Call placed")
+            if (status == Messages.DialOut.callPlaced)
             {
                 btnStartCall.Enabled = false;
             }
-            else if (status == "Disconnected" || status == "Error in placing call")
+            else if (status == Messages.DialOut.disconnected || status == Messages.DialOut.callError)
             {
                 btnStartCall.Enabled = true;
             }
-            txtStatus.Text = "Call status:  " + status;
+            txtStatus.Text = Messages.DialOut.callStatus + status;
         }
 
         #endregion
@@ -420,9 +420,9 @@ namespace ADXAddIn8x8
         {
             // A stale error from an earlier call is cleared when the dialog is shown again, which
             // also re-enables Start Call.
-            if (this.Visible && txtStatus.Text.Contains("Error in placing call"))
+            if (this.Visible && txtStatus.Text.Contains(Messages.DialOut.callError))
             {
-                SetStatus("Disconnected");
+                SetStatus(Messages.DialOut.disconnected);
             }
         }
 

@@ -507,8 +507,8 @@ namespace ADXAddIn8x8
                         if (majorUpgrade.Length == 0)
                         {
                             myLoggedIn = true;
-                            UpdateLoginStatus("Logged in");
-                            UpdateDialingStatus("Disconnected");
+                            UpdateLoginStatus(Messages.Configuration.logonOK);
+                            UpdateDialingStatus(Messages.DialOut.disconnected);
                             Logger.Info("ProcessingReceivedMessage: Got Login OK");
                         }
                         else if (majorUpgrade == "YES")
@@ -522,7 +522,7 @@ namespace ADXAddIn8x8
                                 MessageBoxIcon.Warning
                             );
                             StopConversation();
-                            UpdateLoginStatus("Logged out");
+                            UpdateLoginStatus(Messages.Configuration.notLoggedOn);
                         }
                     }
                     else if (callstatus == "CHALLENGE")
@@ -532,7 +532,7 @@ namespace ADXAddIn8x8
                     else
                     {
                         StopConversation();
-                        UpdateLoginStatus("Login failed");
+                        UpdateLoginStatus(Messages.Configuration.logonFailed);
                     }
                 }
                 else if (respType == "PLACECALL")
@@ -541,7 +541,7 @@ namespace ADXAddIn8x8
                     if (callstatus == "OK")
                     {
                         dialingTimer.Start();
-                        UpdateDialingStatus("Call placed");
+                        UpdateDialingStatus(Messages.DialOut.callPlaced);
 
                         calls[callid] = new Call();
 
@@ -567,7 +567,7 @@ namespace ADXAddIn8x8
                     }
                     else
                     {
-                        UpdateDialingStatus("Error in placing call");
+                        UpdateDialingStatus(Messages.DialOut.callError);
                     }
                 }
                 else if (eventResp == "INCOMINGCALL" && callType.Equals("Inbound"))
@@ -599,7 +599,7 @@ namespace ADXAddIn8x8
                     if (fromPhoneOrig == myPhoneExtension)
                     {
                         dialingTimer.Stop();
-                        UpdateDialingStatus("Off hook");
+                        UpdateDialingStatus(Messages.DialOut.offHook);
                     }
 
                     Call call;
@@ -611,7 +611,7 @@ namespace ADXAddIn8x8
                 {
                     if (fromPhoneOrig == myPhoneExtension)
                     {
-                        UpdateDialingStatus("Disconnected");
+                        UpdateDialingStatus(Messages.DialOut.disconnected);
                     }
 
                     Call call;
@@ -641,7 +641,7 @@ namespace ADXAddIn8x8
                 if (!myLoggedIn)
                 {
                     StopConversation();
-                    UpdateLoginStatus("Login failed");
+                    UpdateLoginStatus(Messages.Configuration.logonFailed);
                 }
                 Logger.Error(exc);
             }
@@ -669,7 +669,7 @@ namespace ADXAddIn8x8
 
         private void StartConversationMethod(Boolean userInitiated)
         {
-            UpdateLoginStatus("Logging in...");
+            UpdateLoginStatus(Messages.Configuration.logonInProgress);
             Extension extension = null;
             Extension[] extensions = new Extension[0];
             bool foundLocalExtension = false;
@@ -711,9 +711,9 @@ namespace ADXAddIn8x8
             }
             else if (userInitiated)
             {
-                UpdateLoginStatus("Choose extension");
+                UpdateLoginStatus(Messages.Configuration.chooseExtension);
                 extension = ShowExtensionForm(extensions);
-                UpdateLoginStatus("Logging in...");
+                UpdateLoginStatus(Messages.Configuration.logonInProgress);
             }
             else
             {
@@ -739,7 +739,7 @@ namespace ADXAddIn8x8
             {
                 myPhoneExtension = "";
                 myPBXname = "";
-                UpdateLoginStatus("Login failed");
+                UpdateLoginStatus(Messages.Configuration.logonFailed);
                 return;
             }
 
@@ -798,8 +798,8 @@ namespace ADXAddIn8x8
             }
             catch (Exception exc)
             {
-                UpdateLoginStatus("Login failed");
-                UpdateDialingStatus("Disconnected");
+                UpdateLoginStatus(Messages.Configuration.logonFailed);
+                UpdateDialingStatus(Messages.DialOut.disconnected);
                 Logger.Error(exc);
                 return;
             }
@@ -931,7 +931,7 @@ namespace ADXAddIn8x8
                 myTcpSocket = null;
             }
             myLoggedIn = false;
-            UpdateDialingStatus("Disconnected");
+            UpdateDialingStatus(Messages.DialOut.disconnected);
             dialingTimer.Stop();
         }
 
@@ -1017,7 +1017,7 @@ namespace ADXAddIn8x8
 
         private void dialingTimer_Elapsed(Object sender, ElapsedEventArgs e)
         {
-            UpdateDialingStatus("Error in placing call");
+            UpdateDialingStatus(Messages.DialOut.callError);
         }
 
         public static Extension[] getExtensions(String crmUsername, String crmPassword, NetworkType network)
