@@ -356,9 +356,9 @@ namespace ADXAddIn8x8
                     myLogLevel = 2;
                 }
 
-                myDisplayKnownContact = ("No".Equals(key.GetValue("DisplayKnownContact")) ? 0 : 1) != 0;
-                myDisplayUnknownContact = ("No".Equals(key.GetValue("DisplayUnknownContact")) ? 0 : 1) != 0;
-                myDisplayCallSummary = ("No".Equals(key.GetValue("DisplayCallSummary")) ? 0 : 1) != 0;
+                myDisplayKnownContact = !"No".Equals(key.GetValue("DisplayKnownContact"));
+                myDisplayUnknownContact = !"No".Equals(key.GetValue("DisplayUnknownContact"));
+                myDisplayCallSummary = !"No".Equals(key.GetValue("DisplayCallSummary"));
 
                 myConnectionInterval = Convert.ToInt32(key.GetValue("ConnectionInterval", 5));
 
