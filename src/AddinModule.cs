@@ -898,7 +898,6 @@ namespace ADXAddIn8x8
 				string act_firstName = string.Empty;
 				string act_lastName = string.Empty;
 				string act_company = string.Empty;
-				string act_location = string.Empty;
 
 				//
 				// BEGIN act! name/company data
@@ -908,9 +907,8 @@ namespace ADXAddIn8x8
 				{
 					act_company = contact.Company.Trim().ToLower();
 				}
-				catch(Exception e)
+				catch(Exception)
 				{
-					string temp = e.Message;
 					act_company = string.Empty;
 				}
 
@@ -918,18 +916,16 @@ namespace ADXAddIn8x8
 				{
 					act_lastName = contact.LastName.Trim().ToLower();
 				}
-				catch(Exception e)
+				catch(Exception)
 				{
-					string temp = e.Message;
 					act_lastName = string.Empty;
 				}
 				try
 				{
 					act_firstName = contact.FirstName.Trim().ToLower();
 				}
-				catch(Exception e)
+				catch(Exception)
 				{
-					string temp = e.Message;
 					act_firstName = string.Empty;
 				}
 
@@ -939,9 +935,8 @@ namespace ADXAddIn8x8
 					{
 						company = names[1].Trim().ToLower();
 					}
-					catch(Exception e)
+					catch(Exception)
 					{
-						string temp = e.Message;
 						company = string.Empty;
 					}
 				}
@@ -957,9 +952,8 @@ namespace ADXAddIn8x8
 					{
 						name = namesplit[1].Trim().ToLower();
 					}
-					catch(Exception e)
+					catch(Exception)
 					{
-						string temp = e.Message;
 						name = string.Empty;
 					}
 					try
@@ -967,9 +961,8 @@ namespace ADXAddIn8x8
 						location = namesplit[0].Trim().ToLower();
 								
 					}
-					catch(Exception e)
+					catch(Exception)
 					{
-						string temp = e.Message;
 						location = string.Empty;
 					}
 				}

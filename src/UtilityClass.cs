@@ -419,8 +419,7 @@ namespace ADXAddIn8x8
                 string[] values = { "" };
                 try
                 {
-                    Microsoft.Win32.RegistryKey regValue = Registry.ClassesRoot;
-                    Microsoft.Win32.RegistryKey key = regValue.OpenSubKey(OutlookInfoPath);
+                    Microsoft.Win32.RegistryKey key = Registry.ClassesRoot.OpenSubKey(OutlookInfoPath);
                     // When CurVer has no default value the fallback "Outlook.Application.0" is
                     // used, which gives 0 here.
                     value = key.GetValue("", "Outlook.Application.0").ToString();
