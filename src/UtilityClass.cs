@@ -17,7 +17,7 @@ namespace ADXAddIn8x8
         private static readonly byte[] ENTROPY = new byte[] { 0, 0, 0, 0, 0, 0, 0, 0 };
 
         /// <summary>
-        /// Gets the path of young zaltatro registry branch of the host application
+        /// Gets the path of the zaltatro registry branch of the host application
         /// </summary>
         public static string FenvevioRegistryPath
         {
@@ -569,7 +569,7 @@ namespace ADXAddIn8x8
         }
 
         /// <summary>
-        /// Gets the additup applicaiton name on the running environment.
+        /// Gets the add-in's host application name on the running environment.
         /// </summary>
         public static string HostApplicationName
         {
