@@ -893,7 +893,7 @@ namespace ADXAddIn8x8
 				string[] names = phoneContactName.Split('[', ']');
 				string name = string.Empty;
 				string company = string.Empty;
-				string location = string.Empty;
+				string lastName = string.Empty;
 
 				string act_firstName = string.Empty;
 				string act_lastName = string.Empty;
@@ -942,9 +942,9 @@ namespace ADXAddIn8x8
 				}
 				name = names[0];
 				// Here the part before the comma holds the last name and is compared with the
-				// contact's LastName through the variable "location"; the part after the comma
-				// holds the first name. Without a comma both stay empty or raw, and the match then
-				// only succeeds for contacts without names.
+				// contact's LastName; the part after the comma holds the first name. Without a
+				// comma both stay empty or raw, and the match then only succeeds for contacts
+				// without names.
 				string[] namesplit = name.Split(',');
 				if(namesplit.Length > 1)
 				{
@@ -958,12 +958,12 @@ namespace ADXAddIn8x8
 					}
 					try
 					{
-						location = namesplit[0].Trim().ToLower();
+						lastName = namesplit[0].Trim().ToLower();
 								
 					}
 					catch(Exception)
 					{
-						location = string.Empty;
+						lastName = string.Empty;
 					}
 				}
 
@@ -973,7 +973,7 @@ namespace ADXAddIn8x8
 
 				if (
 					(act_firstName.Equals(name)) &&
-					(act_lastName.Equals(location)) &&
+					(act_lastName.Equals(lastName)) &&
 					(act_company.Equals(company))
 					)
 				{

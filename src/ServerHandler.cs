@@ -730,10 +730,10 @@ namespace ADXAddIn8x8
                 }
             }
 
-            StartConversation2(extension);
+            StartConversationWithExtension(extension);
         }
 
-        private void StartConversation2(Extension extension)
+        private void StartConversationWithExtension(Extension extension)
         {
             if (extension == null)
             {
@@ -955,7 +955,7 @@ namespace ADXAddIn8x8
         private Extension ShowExtensionForm(Extension[] extensions)
         {
             int index = 0;
-            List<System.Windows.Forms.ListViewItem> tmp = new List<System.Windows.Forms.ListViewItem>();
+            List<System.Windows.Forms.ListViewItem> items = new List<System.Windows.Forms.ListViewItem>();
             foreach (Extension extension in extensions)
             {
                 String phoneString = extension.PhoneNumber;
@@ -970,14 +970,14 @@ namespace ADXAddIn8x8
                     phoneString = sb.ToString();
                 }
 
-                String[] tmp2 = new string[2];
-                tmp2[0] = phoneString;
-                tmp2[1] = extension.ExtensionNumber;
-                System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(tmp2);
+                String[] columnTexts = new string[2];
+                columnTexts[0] = phoneString;
+                columnTexts[1] = extension.ExtensionNumber;
+                System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(columnTexts);
                 lvi.Tag = index++;
-                tmp.Add(lvi);
+                items.Add(lvi);
             }
-            ExtensionForm extensionForm = new ExtensionForm(tmp.ToArray());
+            ExtensionForm extensionForm = new ExtensionForm(items.ToArray());
 
             System.Windows.Forms.Form parentForm = null;
             if (addinModule.Configuration.Visible)
