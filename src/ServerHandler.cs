@@ -832,7 +832,7 @@ namespace ADXAddIn8x8
                     dataCallBack = new AsyncCallback(OnDataReceived);
                 }
                 Byte[] buffer = new Byte[1024];
-                IAsyncResult ar = myTcpSocket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None,
+                myTcpSocket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None,
                     dataCallBack, buffer);
             }
             catch (SocketException exc)
